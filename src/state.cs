@@ -1,0 +1,15 @@
+namespace I_Want_It {
+    /// <summary>
+    /// Screens the game moves between, starting at Load.
+    /// </summary>
+    enum state {
+        Load,
+        Title,
+        Play,
+        SDG,
+        Splash,
+        Highscores,
+        Awards,
+        Beat
+    }
+}
