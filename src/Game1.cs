@@ -364,7 +364,6 @@ namespace I_Want_It
             Music = MySoundBank.GetCue("title");
 
             MediaPlayer.IsRepeating = false;
-            MediaPlayer.IsVisualizationEnabled = true;
 
             base.Initialize();
         }

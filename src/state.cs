@@ -6,7 +6,7 @@ namespace I_Want_It {
         Load,
         Title,
         Play,
-        SDG,
+        MIROVIA,
         Splash,
         Highscores,
         Awards,
