@@ -37,8 +37,8 @@ namespace Microsoft.Xna.Framework.Media
         extension(MediaPlayer)
         {
             // Samples: the song's mono signal (-1..1) from the current play time on. Frequencies:
-            // the magnitude spectrum of twice as many samples, low to high, in decibels from -60
-            // (0) to 0 (1). All zeros while nothing plays.
+            // the power level of each band of twice as many samples, low to high, on a logarithmic
+            // scale as in XNA, from -96 dB (0) to 0 dB (1). All zeros while nothing plays.
             public static void GetVisualizationData(VisualizationData data)
             {
                 Array.Clear(data.SampleValues);
@@ -70,7 +70,7 @@ namespace Microsoft.Xna.Framework.Media
                     }
                     double magnitude = 2 * Math.Sqrt(re * re + im * im) / window;
                     double decibels = magnitude > 0 ? 20 * Math.Log10(magnitude) : double.NegativeInfinity;
-                    data.FrequencyValues[k] = (float)Math.Clamp((decibels + 60) / 60, 0, 1);
+                    data.FrequencyValues[k] = (float)Math.Clamp((decibels + 96) / 96, 0, 1);
                 }
             }
         }
