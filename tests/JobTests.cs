@@ -119,8 +119,6 @@ public class JobTests : IClassFixture<GameFixture>
         game.Stick(LeftY, 0);
         game.Press(Up);
         Assert.Equal(0, Selection);
-        game.Press(Up);
-        Assert.Equal(4, Selection);
 
         game.Press(Back);
         Assert.True(game.Read(() => game.Get<bool>("Press_Start")));
@@ -332,6 +330,106 @@ public class JobTests : IClassFixture<GameFixture>
         game.Until(() => game.Get<woman>("Woman").mouthScale > 0.1f);
         Assert.Equal(MyMath.GetVector(MathHelper.ToRadians(118)) * 5, game.Read(() => game.Get<woman>("Woman").Look_Vector_Target));
         Assert.Equal(0.1f, game.Read(() => game.Get<KidFace>("Kid").mouthScale));
+    }
+
+    [Fact]
+    public void Rule_MenuWrapsAtBothEndsInTrialAndFullGame()
+    {
+        game.Press(Start);
+        game.Press(Up);
+        Assert.Equal(4, Selection);
+        game.Press(Down);
+        Assert.Equal(0, Selection);
+
+        game.Do(() => Guide.IsTrialMode = false);
+        game.Press(Up);
+        Assert.Equal(3, Selection);
+        game.Press(Down);
+        Assert.Equal(0, Selection);
+    }
+
+    [Fact]
+    public void Rule_BrowserWrapsAtBothEnds()
+    {
+        Open(2);
+        Reach(state.MIROVIA);
+        game.Do(() => Browser.Image = 61);
+        game.Press(Right);
+        game.Until(() => Browser.Move_Duration == 0);
+        Assert.Equal(0, game.Read(() => Browser.Image));
+        game.Press(Left);
+        game.Until(() => Browser.Move_Duration == 0);
+        Assert.Equal(61, game.Read(() => Browser.Image));
+    }
+
+    [Fact]
+    public void Rule_LevelThresholdsAndSnaps()
+    {
+        int[] wins = { 10, 20, 40, 80, 160, 320, 640, 1280, 2560, 2560 };
+        for (int level = 0; level < wins.Length; level++)
+        {
+            var (win, snap) = game.Read(() =>
+            {
+                game.Set("Level", level - 1);
+                game.Call("Init_Level");
+                return (game.Get<int>("Win_Level"), game.Get<int>("Snap"));
+            });
+            Assert.Equal(wins[level], win);
+            Assert.Equal(level == 0 ? 5 : 10, snap);
+        }
+
+        // A snap is due at zero and comes back ten begs later; at the level's count the win
+        // line plays instead.
+        var (snapAgain, playing) = game.Read(() =>
+        {
+            game.Set("Snap", 0);
+            game.Set("Beg_Count", 15);
+            game.Set("Win_Level", 20);
+            game.Call("Woman_Move");
+            return (game.Get<int>("Snap"), MediaPlayer.Queue.ActiveSong.Name);
+        });
+        Assert.Equal(10, snapAgain);
+        Assert.StartsWith("snap", playing);
+        var (snapAtWin, winLine) = game.Read(() =>
+        {
+            MediaPlayer.Stop();
+            game.Set("mediaPlayerLoading", false);
+            game.Set("Snap", 0);
+            game.Set("Beg_Count", 20);
+            game.Call("Woman_Move");
+            return (game.Get<int>("Snap"), MediaPlayer.Queue.ActiveSong.Name);
+        });
+        Assert.Equal(0, snapAtWin);
+        Assert.StartsWith("win", winLine);
+    }
+
+    [Fact]
+    public void Rule_NoNavigationWhileAFadeRuns()
+    {
+        game.Press(Start);
+        game.Do(() => game.Call("FadeTo", state.Awards));
+        game.Press(Down);
+        Assert.NotEqual(0, game.Read(() => game.Get<int>("Fade") + game.Get<int>("Fade_Target")));
+        Assert.Equal(0, Selection);
+        Reach(state.Awards);
+    }
+
+    [Fact]
+    public void Rule_MessageBoxCancelKeepsPlayingAndTheStickPicks()
+    {
+        Play();
+        game.Press(Back);
+        game.Press(B);
+        game.Frames(20);
+        Assert.False(game.Read(() => Guide.IsVisible || game.Get<error>("Error").Show));
+        Assert.Equal(state.Play, State);
+
+        game.Press(Back);
+        game.Stick(LeftY, 32767);
+        game.Frames(2);
+        game.Stick(LeftY, 0);
+        game.Press(A);
+        Reach(state.Title);
     }
 
     [Fact]
