@@ -380,25 +380,20 @@ public class JobTests : IClassFixture<GameFixture>
 
         // A snap is due at zero and comes back ten begs later; at the level's count the win
         // line plays instead.
-        var (snapAgain, playing) = game.Read(() =>
-        {
-            game.Set("Snap", 0);
-            game.Set("Beg_Count", 15);
-            game.Set("Win_Level", 20);
-            game.Call("Woman_Move");
-            return (game.Get<int>("Snap"), MediaPlayer.Queue.ActiveSong.Name);
-        });
-        Assert.Equal(10, snapAgain);
-        Assert.StartsWith("snap", playing);
-        var (snapAtWin, winLine) = game.Read(() =>
+        (int Snap, string Line) MotherAfter(int begs) => game.Read(() =>
         {
             MediaPlayer.Stop();
             game.Set("mediaPlayerLoading", false);
             game.Set("Snap", 0);
-            game.Set("Beg_Count", 20);
+            game.Set("Beg_Count", begs);
+            game.Set("Win_Level", 20);
             game.Call("Woman_Move");
             return (game.Get<int>("Snap"), MediaPlayer.Queue.ActiveSong.Name);
         });
+        var (snapAgain, playing) = MotherAfter(15);
+        Assert.Equal(10, snapAgain);
+        Assert.StartsWith("snap", playing);
+        var (snapAtWin, winLine) = MotherAfter(20);
         Assert.Equal(0, snapAtWin);
         Assert.StartsWith("win", winLine);
     }
