@@ -43,6 +43,8 @@ public sealed class GameFixture : IDisposable
         {
             using (Game = new Game1())
             {
+                // One Update for every Draw, so a frame that a test counts is one frame of the game.
+                Game.IsFixedTimeStep = false;
                 Game.Components.Add(new Driver(this));
                 created.Set();
                 Game.Run();

@@ -173,11 +173,12 @@ public class JobTests : IClassFixture<GameFixture>
         Reach(state.Awards);
         int lines = game.Get<string[]>("Comments").Length;
         game.Stick(LeftY, 32767);
-        game.Until(() => game.Get<float>("Award_Y") == 576 - 28 * lines);
+        // Ten pixels a frame over the whole list: a minute leaves room for a slow renderer.
+        game.Until(() => game.Get<float>("Award_Y") == 576 - 28 * lines, 60000);
         game.Frames(5);
         Assert.Equal(576 - 28 * lines, game.Read(() => game.Get<float>("Award_Y")));
         game.Stick(LeftY, -32768);
-        game.Until(() => game.Get<float>("Award_Y") == 0);
+        game.Until(() => game.Get<float>("Award_Y") == 0, 60000);
         game.Frames(5);
         game.Stick(LeftY, 0);
         Assert.Equal(0, game.Read(() => game.Get<float>("Award_Y")));
