@@ -1112,8 +1112,8 @@ namespace I_Want_It
             // loudness.
             MediaPlayer.GetVisualizationData(Vis);
 
-            Beg();
             Woman_Move();
+            Beg();
             Kid_Move();
 
             #region Win

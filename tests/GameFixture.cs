@@ -96,7 +96,10 @@ public sealed class GameFixture : IDisposable
 
     public object Call(string method, params object[] args) => typeof(Game1).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Game, args);
 
-    public void Hold(int button, bool down) => Do(() => SDL_JoystickSetVirtualButton(pad, button, (byte)(down ? 1 : 0)));
+    public void Hold(int button, bool down) => Do(() => Button(button, down));
+
+    // Sets a button from inside a step; the game reads it on its next frame.
+    public void Button(int button, bool down) => SDL_JoystickSetVirtualButton(pad, button, (byte)(down ? 1 : 0));
 
     public void Press(int button)
     {

@@ -400,6 +400,30 @@ public class JobTests : IClassFixture<GameFixture>
     }
 
     [Fact]
+    public void Rule_LevelAPressOnTheFrameAClipEndsLetsTheMotherGoFirst()
+    {
+        Play();
+        foreach (var (snap, begs, line) in new[] { (0, 5, "snap"), (3, 10, "win") })
+        {
+            // The clip ends on the next frame, and a fresh A arrives on that same frame.
+            game.Do(() =>
+            {
+                MediaPlayer.Stop();
+                game.Set("mediaPlayerLoading", false);
+                game.Set("mediaPlayerIsPlaying", true);
+                game.Set("Snap", snap);
+                game.Set("Beg_Count", begs);
+                game.Set("Win_Level", 10);
+                game.Button(A, true);
+            });
+            game.Frames(1);
+            Assert.Equal(begs, game.Read(() => game.Get<int>("Beg_Count")));
+            Assert.StartsWith(line, game.Read(() => MediaPlayer.Queue.ActiveSong.Name));
+            game.Hold(A, false);
+        }
+    }
+
+    [Fact]
     public void Rule_NoNavigationWhileAFadeRuns()
     {
         game.Press(Start);
