@@ -77,13 +77,24 @@ namespace Microsoft.Xna.Framework.GamerServices
         }
 
         // Answers the open box from its player's pad: up and down move the focus, a fresh A picks
-        // the focused button, a fresh B cancels.
+        // the focused button, a fresh B cancels. The answer is ready at once, but as on the
+        // console the Guide stays visible until that button is released, so the game never sees
+        // the press.
         internal static void Update()
         {
             if (Box == null)
                 return;
 
             GamePadState pad = GamePad.GetState(Box.Player);
+            if (Box.Answer != null)
+            {
+                if (pad.IsButtonUp(Box.Answer.Value))
+                {
+                    Box = null;
+                    IsVisible = false;
+                }
+                return;
+            }
             GamePadState old = Box.Old;
             Box.Old = pad;
 
@@ -92,9 +103,9 @@ namespace Microsoft.Xna.Framework.GamerServices
             else if (Pressed(pad, old, Buttons.DPadDown) || Pressed(pad, old, Buttons.LeftThumbstickDown))
                 Box.Focus = Math.Min(Box.Buttons.Count - 1, Box.Focus + 1);
             else if (Pressed(pad, old, Buttons.A))
-                Close(Box.Focus);
+                Close(Box.Focus, Buttons.A);
             else if (Pressed(pad, old, Buttons.B))
-                Close(null);
+                Close(null, Buttons.B);
         }
 
         static bool Pressed(GamePadState pad, GamePadState old, Buttons button)
@@ -102,14 +113,12 @@ namespace Microsoft.Xna.Framework.GamerServices
             return pad.IsButtonDown(button) && old.IsButtonUp(button);
         }
 
-        static void Close(int? choice)
+        static void Close(int? choice, Buttons answer)
         {
-            MessageBox box = Box;
-            Box = null;
-            box.Choice = choice;
-            IsVisible = false;
-            box.Done.Set();
-            box.Callback?.Invoke(box);
+            Box.Choice = choice;
+            Box.Answer = answer;
+            Box.Done.Set();
+            Box.Callback?.Invoke(Box);
         }
 
         class MessageBox : IAsyncResult
@@ -121,6 +130,7 @@ namespace Microsoft.Xna.Framework.GamerServices
             public GamePadState Old;
             public int Focus;
             public int? Choice;
+            public Buttons? Answer;
 
             public MessageBox(PlayerIndex player, List<string> buttons, int focus, object state)
             {

@@ -254,6 +254,7 @@ public class JobTests : IClassFixture<GameFixture>
         game.Press(A);
         game.Frames(20);
         Assert.Equal(state.Play, State);
+        Assert.Equal(0, game.Read(() => game.Get<int>("Beg_Count")));
 
         game.Press(Back);
         game.Press(Down);
@@ -272,6 +273,7 @@ public class JobTests : IClassFixture<GameFixture>
         game.Frames(2);
         game.Press(A);
         Assert.False(game.Read(() => Guide.IsVisible));
+        Assert.Equal(0, game.Read(() => game.Get<int>("Beg_Count")));
     }
 
     [Fact]
