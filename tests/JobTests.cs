@@ -59,22 +59,30 @@ public class JobTests : IClassFixture<GameFixture>
     }
 
     // Begs until the mother's win line has played and the good things are shown; gives each clip
-    // heard with the beg count it began at.
+    // heard, looked for on every frame, with the beg count it began at.
     List<string> BegUntilWon()
     {
         var heard = new List<string>();
+        // Notes the clip playing now; true while none is loading or playing.
+        bool Quiet()
+        {
+            string song = MediaPlayer.State == MediaState.Playing ? MediaPlayer.Queue.ActiveSong.Name + " after " + game.Get<int>("Beg_Count") : null;
+            if (song != null && (heard.Count == 0 || heard[^1] != song))
+                heard.Add(song);
+            return !game.Get<bool>("mediaPlayerLoading") && !game.Get<bool>("mediaPlayerIsPlaying");
+        }
         while (true)
         {
-            game.Until(() =>
-            {
-                string song = MediaPlayer.State == MediaState.Playing ? MediaPlayer.Queue.ActiveSong.Name + " after " + game.Get<int>("Beg_Count") : null;
-                if (song != null && (heard.Count == 0 || heard[^1] != song))
-                    heard.Add(song);
-                return !game.Get<bool>("mediaPlayerLoading") && !game.Get<bool>("mediaPlayerIsPlaying");
-            });
+            game.Until(Quiet);
             if (game.Read(() => game.Get<bool>("Play_Ding")))
                 return heard;
-            game.Press(A);
+            game.Hold(A, true);
+            game.Until(() => !Quiet());
+            game.Do(() =>
+            {
+                Quiet();
+                game.Button(A, false);
+            });
         }
     }
 
@@ -324,10 +332,11 @@ public class JobTests : IClassFixture<GameFixture>
 
         for (int beg = 1; beg <= 5; beg++)
         {
-            game.Press(A);
+            game.Hold(A, true);
             game.Until(() => game.Get<KidFace>("Kid").mouthScale > 0.1f);
             Assert.Equal(MyMath.GetVector(MathHelper.ToRadians(-62)) * 8, game.Read(() => game.Get<KidFace>("Kid").Look_Vector_Target));
             Assert.Equal(0.1f, game.Read(() => game.Get<woman>("Woman").mouthScale));
+            game.Hold(A, false);
             game.Until(() => !game.Get<bool>("mediaPlayerIsPlaying"));
         }
         game.Until(() => game.Get<woman>("Woman").mouthScale > 0.1f);
