@@ -113,7 +113,10 @@ public sealed class GameFixture : IDisposable
 
     public void Unplug() => Do(() => SDL_JoystickDetachVirtual(padIndex));
 
-    public void Plug() => Do(() => pad = SDL_JoystickOpen(padIndex = SDL_JoystickAttachVirtual(1, 6, 15, 1)));
+    public void Plug() => Do(Attach);
+
+    // A virtual pad with the six axes and fifteen buttons of a game controller.
+    void Attach() => pad = SDL_JoystickOpen(padIndex = SDL_JoystickAttachVirtual(1, 6, 15, 1));
 
     class Driver : DrawableGameComponent
     {
@@ -132,7 +135,7 @@ public sealed class GameFixture : IDisposable
         public override void Draw(GameTime gameTime)
         {
             if (fixture.padIndex < 0)
-                fixture.pad = SDL_JoystickOpen(fixture.padIndex = SDL_JoystickAttachVirtual(1, 6, 15, 1));
+                fixture.Attach();
 
             var current = fixture.step;
             if (current == null)
