@@ -488,7 +488,7 @@ namespace I_Want_It
             {
                 // image_box is loaded in Load, so no fade may start before Load has run; the first
                 // fade is the one Load itself starts.
-                spriteBatch.Draw(image_box, new Rectangle(0, 0, 1280, 720), new Color(0, 0, 0) * MathHelper.Lerp(0, 1, (float)Fade / (float)Fade_Speed));
+                spriteBatch.Draw(image_box, new Rectangle(0, 0, 1280, 720), new Color(0, 0, 0) * MathHelper.Lerp(0, 1, (float)Fade / Fade_Speed));
                 // LOADING shows only near full black before the browser, because its init loads
                 // every cover in one frame and stalls.
                 if (Fade >= 14 && TargetState == state.MIROVIA)
@@ -817,7 +817,7 @@ namespace I_Want_It
             // The thumbnail strip spans 1152 pixels: 1152 / 62 = 18 pixels per cover, integer
             // division.
             MIROVIA.Width = 1152 / image_covers.Length;
-            MIROVIA.Scale = (float)MIROVIA.Width / 1280;
+            MIROVIA.Scale = MIROVIA.Width / 1280;
         }
 
         void MIROVIA_Nav()
@@ -978,11 +978,11 @@ namespace I_Want_It
                     // from the centre; the one leaving centre shrinks from 0.3 while the one
                     // arriving grows to 0.3.
                     if (i == MIROVIA.Image)
-                        spriteBatch.Draw(image_covers[i], new Vector2(1280 / 2 + i * MIROVIA.Duration_Max - MIROVIA.Image * MIROVIA.Duration_Max + MIROVIA.Move_Amount, Middle), null, Color.White, 0, new Vector2(image_covers[i].Width / 2, image_covers[i].Height / 2), MathHelper.Lerp(0.25f - 0.0001f * Math.Abs(1280 / 2 + i * MIROVIA.Duration_Max - MIROVIA.Image * MIROVIA.Duration_Max + MIROVIA.Move_Amount - 1280 / 2), 0.3f, (float)MIROVIA.Move_Duration / (float)MIROVIA.Duration_Max), SpriteEffects.None, 0);
+                        spriteBatch.Draw(image_covers[i], new Vector2(1280 / 2 + i * MIROVIA.Duration_Max - MIROVIA.Image * MIROVIA.Duration_Max + MIROVIA.Move_Amount, Middle), null, Color.White, 0, new Vector2(image_covers[i].Width / 2, image_covers[i].Height / 2), MathHelper.Lerp(0.25f - 0.0001f * Math.Abs(1280 / 2 + i * MIROVIA.Duration_Max - MIROVIA.Image * MIROVIA.Duration_Max + MIROVIA.Move_Amount - 1280 / 2), 0.3f, (float)MIROVIA.Move_Duration / MIROVIA.Duration_Max), SpriteEffects.None, 0);
                     else if (MIROVIA.Move_Amount < 0 && i == MIROVIA.Image + 1)
-                        spriteBatch.Draw(image_covers[i], new Vector2(1280 / 2 + i * MIROVIA.Duration_Max - MIROVIA.Image * MIROVIA.Duration_Max + MIROVIA.Move_Amount, Middle), null, Color.White, 0, new Vector2(image_covers[i].Width / 2, image_covers[i].Height / 2), MathHelper.Lerp(0.3f, 0.25f - 0.0001f * Math.Abs(1280 / 2 + i * MIROVIA.Duration_Max - MIROVIA.Image * MIROVIA.Duration_Max + MIROVIA.Move_Amount - 1280 / 2), (float)MIROVIA.Move_Duration / (float)MIROVIA.Duration_Max), SpriteEffects.None, 0);
+                        spriteBatch.Draw(image_covers[i], new Vector2(1280 / 2 + i * MIROVIA.Duration_Max - MIROVIA.Image * MIROVIA.Duration_Max + MIROVIA.Move_Amount, Middle), null, Color.White, 0, new Vector2(image_covers[i].Width / 2, image_covers[i].Height / 2), MathHelper.Lerp(0.3f, 0.25f - 0.0001f * Math.Abs(1280 / 2 + i * MIROVIA.Duration_Max - MIROVIA.Image * MIROVIA.Duration_Max + MIROVIA.Move_Amount - 1280 / 2), (float)MIROVIA.Move_Duration / MIROVIA.Duration_Max), SpriteEffects.None, 0);
                     else if (MIROVIA.Move_Amount > 0 && i == MIROVIA.Image - 1)
-                        spriteBatch.Draw(image_covers[i], new Vector2(1280 / 2 + i * MIROVIA.Duration_Max - MIROVIA.Image * MIROVIA.Duration_Max + MIROVIA.Move_Amount, Middle), null, Color.White, 0, new Vector2(image_covers[i].Width / 2, image_covers[i].Height / 2), MathHelper.Lerp(0.3f, 0.25f - 0.0001f * Math.Abs(1280 / 2 + i * MIROVIA.Duration_Max - MIROVIA.Image * MIROVIA.Duration_Max + MIROVIA.Move_Amount - 1280 / 2), (float)MIROVIA.Move_Duration / (float)MIROVIA.Duration_Max), SpriteEffects.None, 0);
+                        spriteBatch.Draw(image_covers[i], new Vector2(1280 / 2 + i * MIROVIA.Duration_Max - MIROVIA.Image * MIROVIA.Duration_Max + MIROVIA.Move_Amount, Middle), null, Color.White, 0, new Vector2(image_covers[i].Width / 2, image_covers[i].Height / 2), MathHelper.Lerp(0.3f, 0.25f - 0.0001f * Math.Abs(1280 / 2 + i * MIROVIA.Duration_Max - MIROVIA.Image * MIROVIA.Duration_Max + MIROVIA.Move_Amount - 1280 / 2), (float)MIROVIA.Move_Duration / MIROVIA.Duration_Max), SpriteEffects.None, 0);
                     else
                         spriteBatch.Draw(image_covers[i], new Vector2(1280 / 2 + i * MIROVIA.Duration_Max - MIROVIA.Image * MIROVIA.Duration_Max + MIROVIA.Move_Amount, Middle), null, Color.White, 0, new Vector2(image_covers[i].Width / 2, image_covers[i].Height / 2), 0.25f - 0.0001f * Math.Abs(1280 / 2 + i * MIROVIA.Duration_Max - MIROVIA.Image * MIROVIA.Duration_Max + MIROVIA.Move_Amount - 1280 / 2), SpriteEffects.None, 0);
                 }
@@ -1007,7 +1007,7 @@ namespace I_Want_It
                 if (i > image_covers.Length - 1)
                     i = 0;
 
-                spriteBatch.Draw(image_covers[i], new Vector2(1280 / 2 + i * MIROVIA.Duration_Max - MIROVIA.Image * MIROVIA.Duration_Max + MIROVIA.Move_Amount, Middle), null, Color.White, 0, new Vector2(image_covers[i].Width / 2, image_covers[i].Height / 2), MathHelper.Lerp(0.3f, 0.25f - 0.0001f * Math.Abs(1280 / 2 + i * MIROVIA.Duration_Max - MIROVIA.Image * MIROVIA.Duration_Max + MIROVIA.Move_Amount - 1280 / 2), (float)MIROVIA.Move_Duration / (float)MIROVIA.Duration_Max), SpriteEffects.None, 0);
+                spriteBatch.Draw(image_covers[i], new Vector2(1280 / 2 + i * MIROVIA.Duration_Max - MIROVIA.Image * MIROVIA.Duration_Max + MIROVIA.Move_Amount, Middle), null, Color.White, 0, new Vector2(image_covers[i].Width / 2, image_covers[i].Height / 2), MathHelper.Lerp(0.3f, 0.25f - 0.0001f * Math.Abs(1280 / 2 + i * MIROVIA.Duration_Max - MIROVIA.Image * MIROVIA.Duration_Max + MIROVIA.Move_Amount - 1280 / 2), (float)MIROVIA.Move_Duration / MIROVIA.Duration_Max), SpriteEffects.None, 0);
             }
 
             for (int i = 0; i < image_covers.Length; i++)
@@ -1490,7 +1490,7 @@ namespace I_Want_It
                     spriteBatch.DrawString(Font, Menu_Items[i], new Vector2(x, i * space + size), Color.Black, 0, new Vector2(0, Font.MeasureString("0").Y / 2), 1, SpriteEffects.None, 0);
 
                 if (i == Menu_Selection)
-                    spriteBatch.Draw(image_menu_pointer, new Vector2(x - image_menu_pointer.Width - 5 + (float)Math.Sin((double)Pulse), i * space + size - image_menu_pointer.Height / 2), Color.White);
+                    spriteBatch.Draw(image_menu_pointer, new Vector2(x - image_menu_pointer.Width - 5 + (float)Math.Sin(Pulse), i * space + size - image_menu_pointer.Height / 2), Color.White);
             }
             #endregion Main Menu
         }

@@ -70,17 +70,17 @@ namespace I_Want_It
 		public static Color Color_Pastel()
 		{
 			return new Color(
-				(byte)randomize.Next(128, 256),
-				(byte)randomize.Next(128, 256),
-				(byte)randomize.Next(128, 256));
+				randomize.Next(128, 256),
+				randomize.Next(128, 256),
+				randomize.Next(128, 256));
 		}
 
 		public static Color Color_All()
 		{
 			return new Color(
-				(byte)randomize.Next(000, 256),
-				(byte)randomize.Next(000, 256),
-				(byte)randomize.Next(000, 256));
+				randomize.Next(000, 256),
+				randomize.Next(000, 256),
+				randomize.Next(000, 256));
 		}
 
     /// <summary>
