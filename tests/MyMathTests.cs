@@ -1,4 +1,4 @@
-// The rules of MyMath that the jobs use: the faces' random timers and gaze directions.
+// The rules of MyMath that the game uses: the faces' random timers and gaze directions.
 using I_Want_It;
 using Microsoft.Xna.Framework;
 using Xunit;

@@ -1,6 +1,6 @@
-// The jobs of the game, each driven from the virtual pad on the one running game, then the rules
-// that they rest on. The tests run in the order of their names; each starts from PRESS START on
-// the Title screen, in the trial, with nobody signed in.
+// What the game does, each driven from the virtual pad on the one running game, and the rules
+// that it rests on. The tests run in the order of their names, the exit last; each starts from
+// PRESS START on the Title screen, in the trial, with nobody signed in.
 using I_Want_It;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
@@ -11,11 +11,11 @@ using Xunit;
 using static GameFixture;
 
 [TestCaseOrderer("ByName", "Tests")]
-public class JobTests : IClassFixture<GameFixture>
+public class GameTests : IClassFixture<GameFixture>
 {
     readonly GameFixture game;
 
-    public JobTests(GameFixture game)
+    public GameTests(GameFixture game)
     {
         this.game = game;
         game.Do(() =>
@@ -87,7 +87,7 @@ public class JobTests : IClassFixture<GameFixture>
     }
 
     [Fact]
-    public void Job01_StartShowsUpsellThenSplashThenTitle()
+    public void StartShowsUpsellThenSplashThenTitle()
     {
         Assert.Equal(new[] { "Load", "Splash", "Title" }, game.Seen.Select(s => s.State).Take(3));
         Assert.InRange(game.Seen[2].Frame - game.Seen[1].Frame, 120, 160);
@@ -103,7 +103,7 @@ public class JobTests : IClassFixture<GameFixture>
     }
 
     [Fact]
-    public void Job02_StartClaimsTheGameAndOpensTheMenu()
+    public void StartClaimsTheGameAndOpensTheMenu()
     {
         game.Press(Start);
         Assert.False(game.Read(() => game.Get<bool>("Press_Start")));
@@ -112,7 +112,7 @@ public class JobTests : IClassFixture<GameFixture>
     }
 
     [Fact]
-    public void Job03_MenuMovesOneItemAPressAndBackReturns()
+    public void MenuMovesOneItemAPressAndBackReturns()
     {
         game.Press(Start);
         game.Press(Down);
@@ -137,7 +137,7 @@ public class JobTests : IClassFixture<GameFixture>
     }
 
     [Fact]
-    public void Job04_MusicTogglesTheMusicCategory()
+    public void MusicTogglesTheMusicCategory()
     {
         var volume = typeof(AudioCategory).GetField("_volume", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
         Open(1);
@@ -149,7 +149,7 @@ public class JobTests : IClassFixture<GameFixture>
     }
 
     [Fact]
-    public void Job05_BrowserSlidesZoomsAndReturns()
+    public void BrowserSlidesZoomsAndReturns()
     {
         Open(2);
         Reach(state.MIROVIA);
@@ -175,7 +175,7 @@ public class JobTests : IClassFixture<GameFixture>
     }
 
     [Fact]
-    public void Job06_AwardsScrollBetweenTheFirstAndLastLine()
+    public void AwardsScrollBetweenTheFirstAndLastLine()
     {
         Open(3);
         Reach(state.Awards);
@@ -195,7 +195,7 @@ public class JobTests : IClassFixture<GameFixture>
     }
 
     [Fact]
-    public void Job07_UnlockExplainsOrOpensTheMarketplace()
+    public void UnlockExplainsOrOpensTheMarketplace()
     {
         Open(4);
         Assert.True(game.Read(() => Guide.IsVisible));
@@ -226,7 +226,7 @@ public class JobTests : IClassFixture<GameFixture>
     }
 
     [Fact]
-    public void Job08_PlayBegsUntilTheMotherGivesIn()
+    public void PlayBegsUntilTheMotherGivesIn()
     {
         Play();
         game.Do(() => Guide.IsTrialMode = false);
@@ -253,7 +253,7 @@ public class JobTests : IClassFixture<GameFixture>
     }
 
     [Fact]
-    public void Job09_QuitPromptKeepsPlayingOrReturnsToTitle()
+    public void QuitPromptKeepsPlayingOrReturnsToTitle()
     {
         Play();
         game.Press(Back);
@@ -271,7 +271,7 @@ public class JobTests : IClassFixture<GameFixture>
     }
 
     [Fact]
-    public void Job10_UnpluggedPadOpensAMessageBox()
+    public void UnpluggedPadOpensAMessageBox()
     {
         Play();
         game.Unplug();
@@ -285,7 +285,7 @@ public class JobTests : IClassFixture<GameFixture>
     }
 
     [Fact]
-    public void Job11_BeatScreenAfterTheLastLevel()
+    public void BeatScreenAfterTheLastLevel()
     {
         game.Do(() => Guide.IsTrialMode = false);
         Play();
@@ -303,7 +303,7 @@ public class JobTests : IClassFixture<GameFixture>
     }
 
     [Fact]
-    public void Job12_PurchaseResetsTheMenuOnceAndDropsUnlock()
+    public void PurchaseResetsTheMenuOnceAndDropsUnlock()
     {
         game.Press(Start);
         game.Press(Up);
@@ -317,7 +317,7 @@ public class JobTests : IClassFixture<GameFixture>
     }
 
     [Fact]
-    public void Job13_FacesBlinkLookAndSpeak()
+    public void FacesBlinkLookAndSpeak()
     {
         Play();
         game.Do(() =>
@@ -345,7 +345,7 @@ public class JobTests : IClassFixture<GameFixture>
     }
 
     [Fact]
-    public void Rule_MenuWrapsAtBothEndsInTrialAndFullGame()
+    public void MenuWrapsAtBothEndsInTrialAndFullGame()
     {
         game.Press(Start);
         game.Press(Up);
@@ -361,7 +361,7 @@ public class JobTests : IClassFixture<GameFixture>
     }
 
     [Fact]
-    public void Rule_BrowserWrapsAtBothEnds()
+    public void BrowserWrapsAtBothEnds()
     {
         Open(2);
         Reach(state.MIROVIA);
@@ -375,7 +375,7 @@ public class JobTests : IClassFixture<GameFixture>
     }
 
     [Fact]
-    public void Rule_LevelThresholdsAndSnaps()
+    public void LevelThresholdsAndSnaps()
     {
         int[] wins = { 10, 20, 40, 80, 160, 320, 640, 1280, 2560, 2560 };
         for (int level = 0; level < wins.Length; level++)
@@ -411,7 +411,7 @@ public class JobTests : IClassFixture<GameFixture>
     }
 
     [Fact]
-    public void Rule_LevelAPressOnTheFrameAClipEndsLetsTheMotherGoFirst()
+    public void LevelAPressOnTheFrameAClipEndsLetsTheMotherGoFirst()
     {
         Play();
         foreach (var (snap, begs, line) in new[] { (0, 5, "snap"), (3, 10, "win") })
@@ -435,7 +435,7 @@ public class JobTests : IClassFixture<GameFixture>
     }
 
     [Fact]
-    public void Rule_NoNavigationWhileAFadeRuns()
+    public void NoNavigationWhileAFadeRuns()
     {
         game.Press(Start);
         game.Do(() => game.Call("FadeTo", state.Awards));
@@ -446,7 +446,7 @@ public class JobTests : IClassFixture<GameFixture>
     }
 
     [Fact]
-    public void Rule_MessageBoxCancelKeepsPlayingAndTheStickPicks()
+    public void MessageBoxCancelKeepsPlayingAndTheStickPicks()
     {
         Play();
         game.Press(Back);
